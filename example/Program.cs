@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -19,13 +20,17 @@ while (SceneManager.loadedScene == null && (line = Console.ReadLine()) != null)
     // FRAMES [KEY ...] [Mouse0] [X,Y]
     var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
     var mouse = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-    bool readable = words.Length > 0 && int.TryParse(words[0], out _);
+    var keys = new List<KeyCode>();
+    int frames = 0;
+    bool readable = words.Length > 0 && int.TryParse(words[0], out frames);
     foreach (var word in words.Skip(1))
     {
         var xy = word.Split(',');
         if (xy.Length == 2 && float.TryParse(xy[0], out float x) && float.TryParse(xy[1], out float y))
             mouse = new Vector3(x, y, 0);
-        else if (!Enum.GetNames<KeyCode>().Contains(word))
+        else if (Enum.GetNames<KeyCode>().Contains(word))
+            keys.Add(Enum.Parse<KeyCode>(word));
+        else
             readable = false;
     }
     if (!readable)
@@ -33,9 +38,9 @@ while (SceneManager.loadedScene == null && (line = Console.ReadLine()) != null)
         Console.WriteLine($"cannot read '{line}': give FRAMES [KEY ...] [Mouse0] [X,Y]");
         continue;
     }
-    Input.Hold(words.Skip(1).Where(w => Enum.GetNames<KeyCode>().Contains(w)).Select(Enum.Parse<KeyCode>).ToArray());
+    Input.Hold(keys.ToArray());
     Input.mousePosition = mouse;
-    for (int i = int.Parse(words[0]); i > 0 && SceneManager.loadedScene == null; i--)
+    for (; frames > 0 && SceneManager.loadedScene == null; frames--)
         Engine.Frame(1f / 60);
 
     foreach (var hero in new[] { scene.Hero1, scene.Hero2 })
