@@ -38,8 +38,7 @@ public class DungeonScene
         var slime = scene.Slime.AddComponent<Slime>();
         slime.WalkSprite = new Sprite { name = "slime walk" };
         slime.WalkSprite2 = new Sprite { name = "slime walk 2" };
-        // Its velocity is multiplied by deltaTime, so 90 moves it 1.5 units a second at 60 frames.
-        slime.Speed = 90;
+        slime.Speed = 1.5f;
         slime.SiteRange = 4;
         slime.Health = 3;
         slime.Loot = new[] { scene.Coin, scene.Heart };

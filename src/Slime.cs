@@ -60,9 +60,7 @@ public class Slime : MonoBehaviour
         {
             if (target != null)
             {
-                // Multiplying velocity by deltaTime makes speed depend on frame rate; Speed must
-                // be large to move visibly.
-                rbody.velocity = (target.transform.position - transform.position).normalized * Speed * Time.deltaTime;
+                rbody.velocity = (target.transform.position - transform.position).normalized * Speed;
             }
             else
             {

@@ -115,6 +115,8 @@ public class ActorTests : SceneTest
         var chaser = Put(scene.Slime, 2, 2);
         Play(1);
         Near(new Vector3(-2, 1, 0).normalized * 1.5f, chaser.GetComponent<Rigidbody2D>().velocity);
+        Engine.Frame(1f / 30);
+        Near(new Vector3(-2, 1, 0).normalized * 1.5f, chaser.GetComponent<Rigidbody2D>().velocity);
     }
 
     [Fact]
