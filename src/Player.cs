@@ -99,7 +99,7 @@ public class Player : MonoBehaviour
             Vector3 worldMousePos = myCamera.ScreenToWorldPoint(Input.mousePosition);
             // Atan2 of the vector pointing away from the mouse, converted to degrees and turned
             // 180 so the weapon points at the cursor.
-            Weapon.transform.rotation = Quaternion.AngleAxis(Mathf.Floor(180 + Mathf.Atan2(transform.position.y - worldMousePos.y, transform.position.x - worldMousePos.x) * 57.29578f), transform.forward);
+            Weapon.transform.rotation = Quaternion.AngleAxis(Mathf.Floor(180 + Mathf.Atan2(transform.position.y - worldMousePos.y, transform.position.x - worldMousePos.x) * Mathf.Rad2Deg), transform.forward);
 
             // Faces the sprite right unless the weapon angle is between 90 and 270 degrees.
             spriteRend.flipX = !(Weapon.transform.rotation.eulerAngles.z > 90 && Weapon.transform.rotation.eulerAngles.z < 270);

@@ -45,6 +45,8 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float Rad2Deg = 57.29578f;
+
         public static float Floor(float f) => (float)System.Math.Floor(f);
         public static float Sqrt(float f) => (float)System.Math.Sqrt(f);
         public static float Atan2(float y, float x) => (float)System.Math.Atan2(y, x);
